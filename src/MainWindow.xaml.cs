@@ -50,9 +50,7 @@ namespace Model903.Diagnostics.Dynamic
 
         private void ToggleFullScreenMode()
         {
-            // Maximized alone means full screen here, so a window the user maximized normally is
-            // restored rather than taken full screen.
-            if (this.WindowState != WindowState.Maximized)
+            if (this.WindowState != WindowState.Maximized || this.WindowStyle != WindowStyle.None)
                 ResizeWindowFullScreen();
             else
                 RestoreWindow();
@@ -122,9 +120,7 @@ namespace Model903.Diagnostics.Dynamic
             }
             catch (Exception)
             { //Catch all exceptions that may occur while attempting to log the exception to a file
-                // The summary is appended with no separator, so it runs straight on after the
-                // sentence.
-                MessageBox.Show("An unexpected exception occurred.\nThe application was unable to log the error details." + summary, "Unexpected Exception", MessageBoxButton.OK);
+                MessageBox.Show("An unexpected exception occurred.\nThe application was unable to log the error details." + "\n\n" + summary, "Unexpected Exception", MessageBoxButton.OK);
                 loggedToFile = false;
             }
             return loggedToFile;
